@@ -58,13 +58,11 @@ public static class Noise
                     frequency *= lacunarity;
                 }
 
-                // With else-if, a value that raises the max is not tested against the min; the
-                // normalized range can then skip a true extreme.
                 if (noiseHeight > maxLocalNoiseHeight)
                 {
                     maxLocalNoiseHeight = noiseHeight;
                 }
-                else if (noiseHeight < minLocalNoiseHeight)
+                if (noiseHeight < minLocalNoiseHeight)
                 {
                     minLocalNoiseHeight = noiseHeight;
                 }
