@@ -59,7 +59,7 @@ public static class Scenes
             "VictoryDefeatText", Label("VictoryDefeatText"), "TimerOxygen", Label("TimerOxygen"), "RatioSpeed", new[] { 12, 10, 6, 3, 1 },
             "gradientColorElectricity", new[] { new Color(0, 1, 0), new Color(0.6f, 1, 0), new Color(1, 1, 0), new Color(1, 0.5f, 0), new Color(1, 0, 0) },
             "KM", 20000f, "BaseSpeed", 10, "ElectricityDuration", 60f, "OxygenDuration", 90f, "Meteorite", new List<GameObject> { meteor },
-            "MeteoriteStartingPoint", new List<Transform> { Make("MeteorStart1", -5, 2, 10).transform, Make("MeteorStart2", 5, 2, 10).transform },
+            "MeteoriteStartingPoint", new List<Transform> { Make("MeteorStart1", -30, 2, 10).transform, Make("MeteorStart2", 30, 2, 10).transform },
             "FirePrefab", Engine.Prefab("Fire"), "FireSpawnPoints", fires, "FirePhase1", new Vector2(20, 30), "FirePhase2", new Vector2(12, 20), "FirePhase3", new Vector2(6, 12),
             "MinMaxSpawnMeteore", new Vector2(8, 12), "DificultyCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
 
@@ -107,7 +107,7 @@ public static class Scenes
         GameObject reset = Make("ForcedReset");
         reset.AddComponent<GUITexture>();
         reset.AddComponent<ForcedReset>();
-        Make("Earth", 0, -40, 900).AddComponent<SpinFree>().spin = true;
+        Make("Earth", 0, 0, 0, Make("EarthOrbit", 0, -40, 900).transform).AddComponent<SpinFree>().spin = true;
     }
 
     static GameObject Make(string name, float x = 0, float y = 0, float z = 0, Transform parent = null)
