@@ -140,7 +140,7 @@ namespace UnityEngine
             routines.Clear();
             doomed.Clear();
             current = new Scene { name = scenes[buildIndex].name, buildIndex = buildIndex };
-            Batch(() => { scenes[buildIndex].build(); return 0; });
+            Batch(scenes[buildIndex].build);
         }
 
         internal static int IndexOf(string sceneName)
@@ -151,11 +151,11 @@ namespace UnityEngine
         /// <summary>
         /// Components added during make wake together once it is done.
         /// </summary>
-        internal static T Batch<T>(Func<T> make)
+        internal static void Batch(Action make)
         {
             bool outer = building;
             building = true;
-            T made = make();
+            make();
             building = outer;
             if (!outer)
             {
@@ -166,7 +166,6 @@ namespace UnityEngine
                     component.Enter();
                 }
             }
-            return made;
         }
 
         internal static void Wake(Component component)

@@ -64,18 +64,22 @@ namespace UnityEngine
 
         public static GameObject Instantiate(GameObject original)
         {
-            return Engine.Batch(() => Engine.Clone(original, null, original.name + "(Clone)"));
+            return Instantiate(original, original.transform.position, original.transform.rotation);
         }
 
+        /// <summary>
+        /// The clone's components wake once it is whole and placed.
+        /// </summary>
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
-            return Engine.Batch(() =>
+            GameObject clone = null;
+            Engine.Batch(() =>
             {
-                GameObject clone = Engine.Clone(original, null, original.name + "(Clone)");
+                clone = Engine.Clone(original, null, original.name + "(Clone)");
                 clone.transform.position = position;
                 clone.transform.rotation = rotation;
-                return clone;
             });
+            return clone;
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -131,13 +135,9 @@ namespace UnityEngine
         public T GetComponentInChildren<T>()
         {
             T found = GetComponent<T>();
-            foreach (Transform child in transform.children)
+            for (int i = 0; found == null && i < transform.childCount; i++)
             {
-                if (found != null)
-                {
-                    break;
-                }
-                found = child.gameObject.GetComponentInChildren<T>();
+                found = transform.GetChild(i).gameObject.GetComponentInChildren<T>();
             }
             return found;
         }

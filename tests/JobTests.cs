@@ -96,9 +96,13 @@ public class JobTests
     {
         Host.Load("Ship");
         Scenes.Set(Host.Manager, "KM", 1000f, "FirePhase1", new Vector2(3, 3), "FirePhase2", new Vector2(1, 1), "FirePhase3", new Vector2(0.5f, 0.5f));
-        int[] fires = new[] { 3.5f, 1, 1.25f }.Select(seconds => { Host.Seconds(seconds); return Host.All("Fire(Clone)").Length; }).ToArray();
         // 3 s above three quarters of the way left, then 1 s at 0.64 and 0.52, then 0.5 s at 0.40.
-        Assert.Equal(new[] { 1, 2, 4 }, fires);
+        Host.Seconds(3.5f);
+        Assert.Single(Host.All("Fire(Clone)"));
+        Host.Seconds(1);
+        Assert.Equal(2, Host.All("Fire(Clone)").Length);
+        Host.Seconds(1.25f);
+        Assert.Equal(4, Host.All("Fire(Clone)").Length);
         Transform points = GameObject.Find("FireSpawnPoints").transform;
         Assert.All(Host.All("Fire(Clone)"), fire => Assert.Contains(fire.transform.position, new[] { points.GetChild(0).position, points.GetChild(1).position }));
     }
