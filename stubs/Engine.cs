@@ -87,7 +87,6 @@ namespace UnityEngine
             Time.frameCount++;
             Time.deltaTime = deltaTime;
             clock += deltaTime;
-            Time.time = (float)clock;
             MonoBehaviour[] behaviours = Live<MonoBehaviour>();
             foreach (MonoBehaviour behaviour in behaviours.Where(b => b && !b.started))
             {
@@ -139,7 +138,7 @@ namespace UnityEngine
             objects.Clear();
             routines.Clear();
             doomed.Clear();
-            current = new Scene { name = scenes[buildIndex].name, buildIndex = buildIndex };
+            current = new Scene { name = scenes[buildIndex].name };
             Batch(scenes[buildIndex].build);
         }
 
