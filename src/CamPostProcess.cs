@@ -36,6 +36,15 @@ public class CamPostProcess : MonoBehaviour {
 
 
 
+    // Releases the last texture when the camera goes, as on a scene change.
+    void OnDestroy()
+    {
+        if (tempTex != null)
+        {
+            RenderTexture.ReleaseTemporary(tempTex);
+        }
+    }
+
     // Update is called once per frame
     void Update () {
 	

@@ -238,6 +238,7 @@ public class GameManager : MonoBehaviour
             {
                 SpeedMultiplier = RatioSpeed[3] * engineFactor;
                 sliderImage.color = gradientColorElectricity[3];
+                ElectricityWasMoreThan10 = true;
             }
             else
             {
@@ -246,6 +247,7 @@ public class GameManager : MonoBehaviour
                 if (ElectricityWasMoreThan10)
                 {
                     TheOneAndOnlyOne.ElectricityStopped();
+                    ElectricityWasMoreThan10 = false;
                 }
             }
             yield return null;

@@ -108,7 +108,7 @@ public class LaserSight : MonoBehaviour, IActivable
             }
 
             if(Target != null)
-            transform.forward = new Vector3(Target.position.x , 0 , Target.position.z);
+            transform.forward = new Vector3(Target.position.x - transform.position.x , 0 , Target.position.z - transform.position.z);
         }
 
         // The button readiness mirrors the charge every frame.
@@ -151,7 +151,7 @@ public class LaserSight : MonoBehaviour, IActivable
 
     public void Activate()
     {
-        if (isCharged)
+        if (isCharged && Target != null)
         {
             shoot();
         }

@@ -86,6 +86,10 @@ public class Meteorite : MonoBehaviour
     private void OnDestroy()
     {
         Instantiate(SoundDestruction);
+        // The detail texture and the material copy made in Start belong to this meteorite alone.
+        Material material = GetComponent<MeshRenderer>().material;
+        Destroy(material.GetTexture("_DetailMap"));
+        Destroy(material);
     }
 
 }

@@ -74,10 +74,10 @@ public class SoundPlayer : MonoBehaviour {
             audioclipindex = 0;
         }
 
+        getAudioData().clip = audioClipsVolumes[audioclipindex].audioClip;
         // The fade target is the chosen part's own volume.
         SoundFader.Instance.FadeIn(getAudioData(), fadeTime, audioClipsVolumes[audioclipindex].Volume, ()=>
 		{
-			getAudioData().clip = audioClipsVolumes[audioclipindex].audioClip;
             getAudioData().volume = audioClipsVolumes[audioclipindex].Volume;
 		});
 
@@ -105,9 +105,9 @@ public class SoundPlayer : MonoBehaviour {
                 audioclipindex = 0;
             }
 
+            getAudioData().clip = audioClipsVolumes[audioclipindex].audioClip;
             SoundFader.Instance.FadeIn(getAudioData(), fadeTime, audioClipsVolumes[audioclipindex].Volume, ()=>
             {
-                getAudioData().clip = audioClipsVolumes[audioclipindex].audioClip;
                 getAudioData().volume = audioClipsVolumes[audioclipindex].Volume;
             });
 
@@ -176,7 +176,7 @@ public class SoundPlayer : MonoBehaviour {
     void AnalyzeMusic()
     {
         //Analyze frequence and multiply with volume to isnure the same result no matter the volume position
-        getAudioData().GetOutputData(spectrum,0);
+        getAudioData().GetSpectrumData(spectrum,0,FFTWindow.Rectangular);
         // Dividing out the volume keeps colours independent of loudness, e.g. volume 0.5 gives
         // multiplier 2. Zero volume falls back to 1 to avoid division by zero.
         spectrumMultiply = getAudioData().volume > 0f ? 1 / getAudioData().volume : 1f;
@@ -195,7 +195,7 @@ public class SoundPlayer : MonoBehaviour {
         }
         red *= multiplyRed * spectrumMultiply;
 
-        // Output samples can be negative, so each sum is clamped into the 0–1 colour range.
+        // Each sum is clamped into the 0–1 colour range.
         if (red < 0f)
         {
             red = 0f;

@@ -149,7 +149,7 @@ namespace UnityEngine
     public class AudioSource : Component
     {
         float level = 1;
-        public AudioClip clip;
+        AudioClip sound;
         public float pitch = 1;
         public float time;
         public bool playOnAwake = true;
@@ -158,6 +158,22 @@ namespace UnityEngine
         {
             get { return level; }
             set { level = Mathf.Clamp01(value); }
+        }
+
+        /// <summary>
+        /// Another clip stops the source.
+        /// </summary>
+        public AudioClip clip
+        {
+            get { return sound; }
+            set
+            {
+                if (value != sound)
+                {
+                    Stop();
+                }
+                sound = value;
+            }
         }
 
         public bool isPlaying { get; private set; }
@@ -186,6 +202,27 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// The amplitudes in the last 2 x samples.Length samples played on channel, times volume:
+        /// bin k holds k x frequency / (2 x samples.Length) hertz. Only the rectangular window.
+        /// </summary>
+        public void GetSpectrumData(float[] samples, int channel, FFTWindow window)
+        {
+            float[] output = new float[2 * samples.Length];
+            GetOutputData(output, channel);
+            for (int k = 0; k < samples.Length; k++)
+            {
+                double re = 0;
+                double im = 0;
+                for (int n = 0; n < output.Length; n++)
+                {
+                    re += output[n] * Math.Cos(Math.PI * k * n / samples.Length);
+                    im += output[n] * Math.Sin(Math.PI * k * n / samples.Length);
+                }
+                samples[k] = (float)(Math.Sqrt(re * re + im * im) / samples.Length);
+            }
+        }
+
         internal void Advance(float deltaTime)
         {
             if (isPlaying)
@@ -205,6 +242,11 @@ namespace UnityEngine
                 Play();
             }
         }
+    }
+
+    public enum FFTWindow
+    {
+        Rectangular
     }
 
     public enum TextureWrapMode

@@ -225,7 +225,8 @@ namespace UnityEngine
                 {
                     DestroyNow(child.gameObject);
                 }
-                foreach (Component component in gameObject.components.ToArray())
+                // Last added first, so a behaviour still finds the components added before it.
+                foreach (Component component in gameObject.components.ToArray().Reverse())
                 {
                     DestroyNow(component);
                 }

@@ -186,8 +186,8 @@ public class JobTests
     {
         Host.Load("Ship");
         SoundPlayer music = Host.Find<SoundPlayer>("Music");
-        // A steady output makes the colour bands known: each sums its samples times its factor.
-        music.audioClipsVolumes[0].audioClip.SetData(Enumerable.Repeat(0.01f, 6 * 8000).ToArray(), 0);
+        // One tone in each colour band, at bins 1, 10 and 50 of 256 samples: each band shows its amplitude times its factor.
+        music.audioClipsVolumes[0].audioClip.SetData(Enumerable.Range(0, 6 * 8000).Select(i => (float)(0.3 * (Math.Sin(Math.PI * i / 128) + Math.Sin(Math.PI * 10 * i / 128) + Math.Sin(Math.PI * 50 * i / 128)))).ToArray(), 0);
         Host.Seconds(Scenes.Frame);
         music.Play();
         AudioSource first = music.GetComponent<AudioSource>();
@@ -196,12 +196,23 @@ public class JobTests
         Host.Seconds(1);
         Assert.Equal(0.8f, first.volume);
         Color colour = music.GetColor();
-        Assert.Equal(new[] { 0.02f * 1.2142857f, 0.21f * 0.34f, 0.92f * 0.54f }, new[] { colour.r, colour.g, colour.b }, (a, b) => Math.Abs(a - b) < 1e-4);
+        Assert.Equal(new[] { 0.3f * 1.2142857f, 0.3f * 0.34f, 0.3f * 0.54f }, new[] { colour.r, colour.g, colour.b }, (a, b) => Math.Abs(a - b) < 1e-4);
         Host.Seconds(5);
         AudioSource next = music.GetComponents<AudioSource>().Single();
         Assert.Equal((music.audioClipsVolumes[1].audioClip, 0.6f, true), (next.clip, next.volume, next.isPlaying));
         music.PlayOrStop();
         Assert.False(next.isPlaying);
+        // Started again, the first part plays through its fade, whatever clip the source held.
+        AudioClip partOne = music.audioClipsVolumes[0].audioClip;
+        music.Play();
+        Host.Seconds(Scenes.Frame);
+        Assert.Equal((partOne, true), (next.clip, next.isPlaying));
+        Host.Seconds(6.5f);
+        AudioSource last = music.GetComponents<AudioSource>().Single();
+        music.PlayOrStop();
+        music.PlayOrStop();
+        Host.Seconds(1.1f);
+        Assert.Equal((partOne, true), (last.clip, last.isPlaying));
     }
 
     [Fact]

@@ -28,6 +28,13 @@ public class RuleTests
             Assert.Equal(kmPerSecond, km - float.Parse(Host.Shown("KmText")), 1f);
         }
         Assert.Equal("No more electricity !", Host.Shown("Display"));
+        // Announced once: a later message stays, and running out again after a press announces it again.
+        Hall_8000_HeavyDuty_SuperDisplay.Instance.AsteroidIncoming();
+        Host.Seconds(Scenes.Frame);
+        Assert.Equal("Asteroid incoming !", Host.Shown("Display"));
+        Host.Stand("ElectricityButton", 0.6f);
+        Host.Seconds(16);
+        Assert.Equal("No more electricity !", Host.Shown("Display"));
     }
 
     [Fact]
@@ -98,7 +105,7 @@ public class RuleTests
     }
 
     [Fact]
-    public void ChargedTurretTurnsToTheNextMeteorWhenItsOwnHits()
+    public void ChargedTurretKeepsItsChargeForTheNextMeteorWhenItsOwnHits()
     {
         Host.Load("Ship");
         Scenes.Set(Host.Manager, "MinMaxSpawnMeteore", new Vector2(1, 1));
@@ -114,6 +121,18 @@ public class RuleTests
         Assert.Equal(1, (toNext.x * facing.x + toNext.y * facing.y + toNext.z * facing.z) / Math.Sqrt(toNext.x * toNext.x + toNext.y * toNext.y + toNext.z * toNext.z), 0.0001);
         Host.Stand("TurretButton", 0.6f);
         Assert.True(meteors[1] == null);
+
+        // With no other meteor, the shot waits for the next one.
+        Host.Load("Ship");
+        Host.Until(() => Host.Manager.NbrMeteorite() == 1, 30);
+        GameObject meteor = GameObject.Find("Meteor(Clone)");
+        Host.Stand("PostButton", 3.7f);
+        Host.Until(() => meteor == null, 7);
+        Host.Stand("TurretButton", 0.6f);
+        Assert.Equal(1, Host.Find<Image>("ChargingBar").fillAmount);
+        Host.Until(() => Host.Manager.NbrMeteorite() == 1, 30);
+        Host.Stand("TurretButton", 0.6f);
+        Assert.Equal(0, Host.Manager.NbrMeteorite());
     }
 
     [Fact]
