@@ -129,7 +129,7 @@ public class SoundPlayer : MonoBehaviour {
         // Progress is a percentage rounded to two decimals, e.g. 12.3456 becomes 12.35.
         progress = Mathf.Clamp01(getAudioData().time / getAudioData().clip.length) * 100;
         // Seconds left in the current clip; the crossfade starts once this drops to fadeTime.
-        float a = getAudioData().clip.length - getAudioData().time;
+        float timeLeft = getAudioData().clip.length - getAudioData().time;
 
         progress = float.Parse(progress.ToString("F2"));
 
@@ -143,7 +143,7 @@ public class SoundPlayer : MonoBehaviour {
 
         
 
-        if(playnext && !isFading && a <= fadeTime)
+        if(playnext && !isFading && timeLeft <= fadeTime)
         {
             // Guards against starting a new crossfade every frame until the callback clears it.
             isFading = true;
@@ -228,7 +228,7 @@ public class SoundPlayer : MonoBehaviour {
         
         blue = 0f;
 
-        for (int i = 36; i < 128; i++)
+        for (int i = 36; i < spectrum.Length; i++)
         {
             blue += spectrum[i];
         }
