@@ -18,9 +18,8 @@ public class AlphaButtonClickMask : MonoBehaviour, ICanvasRaycastFilter
         {
             try
             {
-                // Read only so that a texture not marked readable throws here. The pixels are not
-                // kept.
-                Color32[] pix = tex.GetPixels32();
+                // Read only so that a texture not marked readable throws here.
+                tex.GetPixels32();
             }
             catch (UnityException e)
             {
