@@ -57,8 +57,8 @@ public class ButtonPush : MonoBehaviour
             parent.transform.position = Vector3.Lerp(OriginalPos, OriginalPos + offsetPush, time);
             if(time <= 0f)
             {
-                var LMB = ObjectToActivate.gameObject.GetComponents<MonoBehaviour>();
-                foreach (var m in LMB)
+                var behaviours = ObjectToActivate.gameObject.GetComponents<MonoBehaviour>();
+                foreach (var m in behaviours)
                 {
                     if(m is IActivable)
                     {
@@ -124,8 +124,8 @@ public class ButtonPush : MonoBehaviour
                 // sunk back to 0 and isReset is set.
                 if (time >= 1 && isReset)
                 {
-                    var LMB = ObjectToActivate.gameObject.GetComponents<MonoBehaviour>();
-                    foreach (var m in LMB)
+                    var behaviours = ObjectToActivate.gameObject.GetComponents<MonoBehaviour>();
+                    foreach (var m in behaviours)
                     {
                         if (m is IActivable)
                         {

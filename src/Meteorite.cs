@@ -61,12 +61,12 @@ public class Meteorite : MonoBehaviour
             yield return null;
         }
         Hall_8000_HeavyDuty_SuperDisplay.Instance.AsteroidHole();
-        Vector3 tmp = TargetPos;
+        Vector3 crackPosition = TargetPos;
         // The crack is placed just in front of the window plane at z = -0.1.
-        tmp.z = -.1f;
-        GameObject tmpBG = Instantiate(BreakingGlass, tmp, Quaternion.identity);
+        crackPosition.z = -.1f;
+        GameObject crack = Instantiate(BreakingGlass, crackPosition, Quaternion.identity);
         SpawnBandage();
-        tmpBG.transform.rotation = Quaternion.Euler(-90, 0, 0);
+        crack.transform.rotation = Quaternion.Euler(-90, 0, 0);
         // Unregister before Destroy so the manager's count never includes a dying meteorite.
         gm.UnRegisterMeteorite();
         Instantiate(DestructionAsteroide);
@@ -77,9 +77,9 @@ public class Meteorite : MonoBehaviour
     {
         GameObject Points = GameObject.Find("BandagesSpawnPoints");
 
-        GameObject tmp = Instantiate(BandagePrefab, Vector3.zero, Quaternion.identity);
+        GameObject bandage = Instantiate(BandagePrefab, Vector3.zero, Quaternion.identity);
 
-        tmp.transform.localPosition = Points.transform.GetChild(Random.Range(0 , Points.transform.childCount)).transform.position;
+        bandage.transform.localPosition = Points.transform.GetChild(Random.Range(0 , Points.transform.childCount)).transform.position;
     }
 
 
