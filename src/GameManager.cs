@@ -93,7 +93,7 @@ public class GameManager : MonoBehaviour
     AnimationCurve DificultyCurve;
     Hall_8000_HeavyDuty_SuperDisplay TheOneAndOnlyOne;
     bool ElectricityWasBelow90;
-    bool ElectricityWasMoreThan10 = true;
+    bool ElectricityWasAboveZero = true;
 
     [SerializeField]
     List<Transform> MeteoriteStartingPoint = new List<Transform>();
@@ -238,16 +238,16 @@ public class GameManager : MonoBehaviour
             {
                 SpeedMultiplier = RatioSpeed[3] * engineFactor;
                 sliderImage.color = gradientColorElectricity[3];
-                ElectricityWasMoreThan10 = true;
+                ElectricityWasAboveZero = true;
             }
             else
             {
                 SpeedMultiplier = RatioSpeed[4] * engineFactor;
                 sliderImage.color = gradientColorElectricity[4];
-                if (ElectricityWasMoreThan10)
+                if (ElectricityWasAboveZero)
                 {
                     TheOneAndOnlyOne.ElectricityStopped();
-                    ElectricityWasMoreThan10 = false;
+                    ElectricityWasAboveZero = false;
                 }
             }
             yield return null;
